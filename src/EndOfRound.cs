@@ -311,9 +311,10 @@ public class EndOfRound : MonoBehaviour
 
         else
         {
-            UIPopup.DisplayTextSingleButton("You need ## More coins to unlock a new character", "Okay");
-            // Kept static so the popup can fill in the number of coins still needed.
+            // Kept static so the popup can fill in the number of coins still needed; set before
+            // the popup reads it.
             valRemaining = unlockCost - GameController.instance.CoinParam;
+            UIPopup.DisplayTextSingleButton("You need ## More coins to unlock a new character", "Okay");
         }
         if (CrossPromoPopUp.instance != null)
             CrossPromoPopUp.instance.RemoveSmallIcon(

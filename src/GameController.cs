@@ -98,6 +98,8 @@ public class GameController : MonoBehaviour
             Destroy(this);
         }
 
+        CheckpointSystem = useCheckpoints;
+
         RemoteSettings.Updated += UpdateRemoteSettings;       
         
          // This stays 0 until UpdateRemoteSettings has stored a cooldown.

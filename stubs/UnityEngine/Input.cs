@@ -1,0 +1,78 @@
+// Stand-in for the engine's input and event system: keys, mouse buttons, touches and pointer-over-UI are what the host sets; Down/Up answer on frames where the held state changed.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, Alpha9 = 57, T = 116 }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public TouchPhase phase;
+        public Vector2 position;
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), lastKeys = new HashSet<KeyCode>();
+        static readonly bool[] mouse = new bool[3], lastMouse = new bool[3];
+        static Touch[] touches = new Touch[0];
+
+        public static Vector3 mousePosition { get; set; }
+        public static int touchCount => touches.Length;
+        public static Touch GetTouch(int index) => touches[index];
+
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && lastKeys.Contains(key);
+        public static bool GetMouseButton(int button) => mouse[button];
+        public static bool GetMouseButtonDown(int button) => mouse[button] && !lastMouse[button];
+        public static bool GetMouseButtonUp(int button) => !mouse[button] && lastMouse[button];
+
+        // Host side (not engine API).
+        public static void SetKey(KeyCode key, bool held)
+        {
+            if (held) keys.Add(key); else keys.Remove(key);
+        }
+
+        public static void SetMouseButton(int button, bool held) => mouse[button] = held;
+
+        // Kept until set again.
+        public static void SetTouches(params Touch[] touches) => Input.touches = touches ?? new Touch[0];
+
+        // Called by Engine.Frame at the end of each frame: this frame's held state becomes the previous one.
+        public static void EndFrame()
+        {
+            lastKeys.Clear();
+            lastKeys.UnionWith(keys);
+            mouse.CopyTo(lastMouse, 0);
+        }
+
+        public static void ResetState()
+        {
+            keys.Clear();
+            lastKeys.Clear();
+            System.Array.Clear(mouse);
+            System.Array.Clear(lastMouse);
+            touches = new Touch[0];
+            mousePosition = default;
+            EventSystems.EventSystem.pointerOverUI = false;
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem
+    {
+        public static EventSystem current { get; } = new EventSystem();
+
+        // Host side: what IsPointerOverGameObject answers.
+        public static bool pointerOverUI;
+
+        public bool IsPointerOverGameObject() => pointerOverUI;
+        public bool IsPointerOverGameObject(int pointerId) => pointerOverUI;
+    }
+}
