@@ -63,7 +63,7 @@ namespace UnityEngine
         public static void RegisterScene(int buildIndex, Action builder) { builders[buildIndex] = builder; }
 
         /// <summary>A root object outside the scene: it gets no messages and scene loads neither find nor destroy it.</summary>
-        public static GameObject Prefab(string name) { return new GameObject(name, typeof(Transform), false); }
+        public static GameObject Prefab(string name, bool rectTransform = false) { return new GameObject(name, rectTransform ? typeof(RectTransform) : typeof(Transform), false); }
 
         /// <summary>Makes objects with their messages held back, then wakes the scene's objects.</summary>
         public static void Build(Action build)
