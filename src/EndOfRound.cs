@@ -43,7 +43,7 @@ public class EndOfRound : MonoBehaviour
     void OnEnable()
     {
         AudioController.Play("Fail");
-        PlayerPrefs.SetInt("TotalUnlocks", characterUnlocks);
+        characterUnlocks = PlayerPrefs.GetInt("TotalUnlocks");
 
         // The unlock button only becomes pressable when the coins cover unlockCost.
         if (GameController.instance.CoinParam >= unlockCost) unlockCharButton.interactable = true;
