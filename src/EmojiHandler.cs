@@ -60,53 +60,47 @@ public class EmojiHandler : MonoBehaviour
     public void DrawEmojis(string EmojiToPass, EmojiHandler otherPlayer = null)
     {
         // A reaction shows once a scene; the collected names are cleared on scene load.
-        Sprite sprite;
-        if (allCollectedEmoji.Contains(EmojiToPass) || !emojiDictionary.TryGetValue(EmojiToPass, out sprite))
+        if (allCollectedEmoji.Contains(EmojiToPass) || !emojiDictionary.ContainsKey(EmojiToPass))
         {
             return;
         }
         if (!CanAddEmoji())
         {
-            if (!EmojiQueue.Contains(EmojiToPass))
-            {
-                EmojiQueue.Add(EmojiToPass);
-                StartCoroutine(DrawEmojiWhenAvailable(EmojiToPass, otherPlayer));
-            }
+            QueueEmoji(EmojiToPass, DrawEmojiWhenAvailable(EmojiToPass, otherPlayer));
             return;
         }
         allCollectedEmoji.Add(EmojiToPass);
-        CreateEmoji(sprite);
-
-        // A shared reaction shows above the other player too, with that player's sprite.
-        Sprite otherSprite;
-        if (otherPlayer != null && otherPlayer.emojiDictionary.TryGetValue(EmojiToPass, out otherSprite))
-        {
-            otherPlayer.CreateEmoji(otherSprite);
-        }
+        ShowEmoji(EmojiToPass, otherPlayer);
     }
     public void DrawEmojisRepeatable(string EmojiToPass, EmojiHandler otherPlayer = null)
     {
         // Shows on every call and collects nothing.
-        Sprite sprite;
-        if (!emojiDictionary.TryGetValue(EmojiToPass, out sprite))
-        {
-            return;
-        }
         if (!CanAddEmoji())
         {
-            if (!EmojiQueue.Contains(EmojiToPass))
-            {
-                EmojiQueue.Add(EmojiToPass);
-                StartCoroutine(DrawEmojiWhenAvailableRepeatable(EmojiToPass, otherPlayer));
-            }
+            QueueEmoji(EmojiToPass, DrawEmojiWhenAvailableRepeatable(EmojiToPass, otherPlayer));
             return;
         }
-        CreateEmoji(sprite);
-
-        Sprite otherSprite;
-        if (otherPlayer != null && otherPlayer.emojiDictionary.TryGetValue(EmojiToPass, out otherSprite))
+        ShowEmoji(EmojiToPass, otherPlayer);
+    }
+    void QueueEmoji(string EmojiToPass, IEnumerator drawWhenAvailable)
+    {
+        if (!EmojiQueue.Contains(EmojiToPass))
         {
-            otherPlayer.CreateEmoji(otherSprite);
+            EmojiQueue.Add(EmojiToPass);
+            StartCoroutine(drawWhenAvailable);
+        }
+    }
+    void ShowEmoji(string EmojiToPass, EmojiHandler otherPlayer)
+    {
+        Sprite sprite;
+        if (emojiDictionary.TryGetValue(EmojiToPass, out sprite))
+        {
+            CreateEmoji(sprite);
+        }
+        // A shared reaction shows above the other player too, with that player's sprite.
+        if (otherPlayer != null && otherPlayer.emojiDictionary.TryGetValue(EmojiToPass, out sprite))
+        {
+            otherPlayer.CreateEmoji(sprite);
         }
     }
     IEnumerator DrawEmojiWhenAvailable(string EmojisToPass, EmojiHandler otherPlayer = null)
