@@ -21,7 +21,7 @@ namespace GooglePlayGames
     {
         public static readonly PlayGamesPlatform Instance = new PlayGamesPlatform();
         public static bool DebugLogEnabled;
-        // Host side: make sign-in fail; the leaderboard id last shown ("" for all of them, null for none).
+        // Host side: make sign-in fail; the leaderboard id last shown (null for none).
         public static bool refuseSignIn;
         public static string shownLeaderboard;
         static bool signedIn;
@@ -50,7 +50,6 @@ namespace GooglePlayGames
         }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(signedIn);
-        public void ShowLeaderboardUI() => shownLeaderboard = "";
         public void ShowLeaderboardUI(string leaderboardId) => shownLeaderboard = leaderboardId;
     }
 }

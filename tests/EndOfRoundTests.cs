@@ -215,4 +215,22 @@ public class EndOfRoundTests : SceneTest
         Assert.Equal(GameStates.SOR, GameController.currentState);
         Assert.Equal(new[] { "Penguins 1(Clone)", "Penguins 2(Clone)" }, Players.Select(p => p.characterArt.name));
     }
+
+    [Fact]
+    public void TheBackKeyClosesTheJackpotPanelOrElseQuits()
+    {
+        GameController.currentState = GameStates.EOR;
+        UIHandler.instance.UpdateUI();
+        EndOfRound end = Find<EndOfRound>();
+        end.jackPotPanel.SetActive(true);
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Frame();
+        Assert.False(end.jackPotPanel.activeSelf);
+        Assert.False(Application.quitRequested);
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Frame();
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Frame();
+        Assert.True(Application.quitRequested);
+    }
 }

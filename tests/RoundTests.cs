@@ -1,3 +1,4 @@
+using MoreMountains.NiceVibrations;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -50,6 +51,7 @@ public class RoundTests : SceneTest
         Assert.Equal(1, GameController.totalRoundsPlayed);
         Assert.Equal(1, PlayerPrefs.GetInt("RoundsPlayed"));
         Assert.Equal(200, PlayerPrefs.GetInt("HighScore"));
+        Assert.Equal(new[] { HapticTypes.LightImpact, HapticTypes.LightImpact, HapticTypes.HeavyImpact }, MMVibrationManager.played);
     }
 
     [Fact]

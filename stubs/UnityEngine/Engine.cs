@@ -34,7 +34,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitFor;
@@ -54,7 +53,6 @@ namespace UnityEngine
         static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static int building, pendingScene = -1;
-        internal static Scene activeScene;
 
         /// <summary>Exceptions thrown by scripts: logged and kept, and the frame goes on, as in the engine.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -77,15 +75,13 @@ namespace UnityEngine
         public static void LoadScene(int buildIndex)
         {
             pendingScene = -1;
-            Scene old = activeScene;
             foreach (GameObject root in roots.ToArray())
             {
                 if (!root.persistent) DestroyNow(root);
             }
-            activeScene = new Scene { buildIndex = buildIndex, name = "Scene" + buildIndex, loaded = true };
             Action builder;
             if (builders.TryGetValue(buildIndex, out builder)) Build(builder);
-            SceneManager.Raise(old, activeScene);
+            SceneManager.Raise();
         }
         internal static void RequestLoad(int buildIndex) { pendingScene = buildIndex; }
 
@@ -130,7 +126,6 @@ namespace UnityEngine
             pendingDestroys.Clear();
             Errors.Clear();
             pendingScene = -1;
-            activeScene = default(Scene);
             Time.deltaTime = Time.time = Time.unscaledTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
             Time.fixedDeltaTime = 0.02f;
@@ -236,7 +231,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, methodName = methodName };
             if (routine == null || !owner.gameObject.activeInHierarchy) return c;
             c.stack.Push(routine);
             coroutines.Add(c);
@@ -427,30 +422,22 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
-        internal bool loaded;
-        public bool isLoaded { get { return loaded; } }
-        public bool IsValid() { return loaded; }
-    }
+    public struct Scene { }
 
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static Scene GetActiveScene() { return Engine.activeScene; }
         /// <summary>Loads at the end of the frame, as the engine does.</summary>
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex); }
 
-        internal static void Raise(Scene old, Scene loaded)
+        internal static void Raise()
         {
-            if (activeSceneChanged != null) activeSceneChanged(old, loaded);
-            if (sceneLoaded != null) sceneLoaded(loaded, LoadSceneMode.Single);
+            if (activeSceneChanged != null) activeSceneChanged(default, default);
+            if (sceneLoaded != null) sceneLoaded(default, LoadSceneMode.Single);
         }
         internal static void ClearHandlers() { sceneLoaded = null; activeSceneChanged = null; }
     }

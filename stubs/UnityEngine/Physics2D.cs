@@ -7,10 +7,7 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 }, { "Ground", 8 }, { "Death", 9 }, { "CentreBonus", 10 }, { "SlowMo", 11 } };
-        public int value;
         public static int NameToLayer(string name) => layers.TryGetValue(name, out int l) ? l : -1;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 
     public enum ForceMode2D { Force, Impulse }
@@ -24,7 +21,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         // The body's position is its transform's.
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        public Vector2 position { set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         // No torque: the force only changes the velocity (Force over one physics step).
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) => velocity += force * ((mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime) / mass);
     }
@@ -63,10 +60,7 @@ namespace UnityEngine
         internal override Vector2 Size => size;
     }
 
-    public class Joint2D : Behaviour
-    {
-        public Rigidbody2D connectedBody;
-    }
+    public class Joint2D : Behaviour { }
 
     public struct ContactPoint2D
     {
@@ -77,15 +71,13 @@ namespace UnityEngine
     // Built by the host's part and sent with SendMessage("OnCollisionEnter2D", ...).
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
+        public Collider2D collider;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts = new ContactPoint2D[0];
-        Rigidbody2D body;
-        // Unless set, the body that the collider belongs to.
-        public Rigidbody2D rigidbody { get => body ? body : collider ? collider.GetComponentInParent<Rigidbody2D>() : null; set => body = value; }
+        // The body that the collider belongs to.
+        public Rigidbody2D rigidbody => collider ? collider.GetComponentInParent<Rigidbody2D>() : null;
         public GameObject gameObject => rigidbody ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => gameObject.transform;
-        public int contactCount => contacts.Length;
         public int GetContacts(ContactPoint2D[] results)
         {
             int n = Math.Min(results.Length, contacts.Length);
@@ -98,9 +90,7 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point, normal;
-        public float distance, fraction;
-        public Transform transform => collider ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider ? collider.GetComponentInParent<Rigidbody2D>() : null;
+        public float distance;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
@@ -137,7 +127,7 @@ namespace UnityEngine
                     if (t2 < hi) hi = t2;
                 }
                 if (lo > hi || lo >= best.distance) continue;
-                best = new RaycastHit2D { collider = c, distance = lo, normal = n, fraction = dist > 0 ? lo / dist : 0,
+                best = new RaycastHit2D { collider = c, distance = lo, normal = n,
                     point = lo == 0 ? o : o + d * lo - new Vector2(n.x * h.x, n.y * h.y) };
             }
             return best.collider ? best : default;

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5, aspect = 16 / 9f, nearClipPlane = 0.3f, farClipPlane = 1000;
-        public bool orthographic = true;
 
         // The first enabled camera on an active scene object.
         public static Camera main
@@ -31,8 +30,8 @@ namespace UnityEngine
     {
         Material[] mats;
         // One material made when none is set.
-        public Material[] materials { get => mats?.Length > 0 ? mats : (mats = new[] { new Material() }); set => mats = value; }
-        public Material material { get => materials[0]; set => mats = new[] { value }; }
+        public Material[] materials => mats ??= new[] { new Material() };
+        public Material material => materials[0];
     }
 
     public class MeshRenderer : Renderer

@@ -30,15 +30,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; }
+        public static Color color { set { } }
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
@@ -48,11 +46,7 @@ namespace UnityEngine
         static string path;
 
         // Host side: the file that Save writes; setting it loads that file.
-        public static string filePath
-        {
-            get => path;
-            set { path = value; Load(); }
-        }
+        public static string filePath { set { path = value; Load(); } }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
@@ -62,7 +56,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
 
         // Host side: empties memory only (Engine.Reset).
         public static void Clear() => values.Clear();
@@ -138,8 +131,6 @@ namespace UnityEngine
     public class HideInInspector : Attribute { }
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
 
 namespace UnityEngine.SocialPlatforms
@@ -148,7 +139,6 @@ namespace UnityEngine.SocialPlatforms
     {
         ILocalUser localUser { get; }
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
-        void ShowLeaderboardUI();
     }
 
     public interface ILocalUser
@@ -157,11 +147,7 @@ namespace UnityEngine.SocialPlatforms
         bool authenticated { get; }
     }
 
-    public interface IAchievement
-    {
-        string id { get; set; }
-        double percentCompleted { get; set; }
-    }
+    public interface IAchievement { }
 
     // The default platform: no service is here, so signing in and reporting fail.
     public class Local : ISocialPlatform, ILocalUser
@@ -170,7 +156,6 @@ namespace UnityEngine.SocialPlatforms
         public bool authenticated => false;
         public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
-        public void ShowLeaderboardUI() { }
     }
 }
 
@@ -199,6 +184,5 @@ namespace UnityEngine.Analytics
 }
 
 // Namespaces the scripts only name in a using.
-namespace UnityEngine.Purchasing { internal static class ServicesAnchor { } }
 namespace UnityEngine.Rendering { internal static class ServicesAnchor { } }
 namespace UnityEngine.Experimental.Rendering { internal static class ServicesAnchor { } }

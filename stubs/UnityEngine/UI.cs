@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [System.Serializable]
     public class UnityEvent
@@ -12,7 +11,6 @@ namespace UnityEngine.Events
         List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
 
         // Listeners added or removed while invoking take effect from the next Invoke.
@@ -26,11 +24,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour { public Color color = Color.white; }
+    public class Text : Behaviour { public string text = ""; }
 
-    public class Text : Graphic { public string text = ""; }
-
-    public class Image : Graphic { public Sprite sprite; }
+    public class Image : Behaviour { public Sprite sprite; }
 
     public class Selectable : Behaviour { public bool interactable = true; }
 
@@ -39,7 +35,7 @@ namespace UnityEngine.UI
         [System.Serializable]
         public class ButtonClickedEvent : Events.UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
     public class Slider : Selectable
