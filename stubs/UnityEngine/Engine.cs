@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -133,7 +132,6 @@ namespace UnityEngine
             SceneManager.ClearHandlers();
             PlayerPrefs.Clear();
             Input.ResetState();
-            EventSystem.pointerOverUI = false;
             if (OnReset != null) OnReset();
         }
 

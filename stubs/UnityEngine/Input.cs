@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, Alpha9 = 57, T = 116 }
+    public enum KeyCode { Escape = 27, Space = 32, Alpha9 = 57, T = 116 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public TouchPhase phase;
-        public Vector2 position;
     }
 
     public static class Input
@@ -20,7 +19,6 @@ namespace UnityEngine
         static readonly bool[] mouse = new bool[3], lastMouse = new bool[3];
         static Touch[] touches = new Touch[0];
 
-        public static Vector3 mousePosition { get; set; }
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
 
@@ -57,7 +55,6 @@ namespace UnityEngine
             System.Array.Clear(mouse);
             System.Array.Clear(lastMouse);
             touches = new Touch[0];
-            mousePosition = default;
             EventSystems.EventSystem.pointerOverUI = false;
         }
     }
