@@ -36,27 +36,12 @@ public class PlayerController : MonoBehaviour
     {
         instance = this;
 
-        // Skin 0 is the players' own from the start, so it is in no pool.
+        // Skin 0 is the players' own from the start, so it is in no pool. The pools follow RarityLevel's order.
+        List<int>[] pools = { commons, uncommons, rares, epics };
         for (int i = 1; i < skinInfo.Length; i++)
         {
-            if (SkinManager.unlockedCharacters.Contains(skinInfo[i].name))
-                continue;
-
-            switch (skinInfo[i].rarity)
-            {
-                case RarityLevel.COMMON:
-                    commons.Add(i);
-                    break;
-                case RarityLevel.UNCOMMON:
-                    uncommons.Add(i);
-                    break;
-                case RarityLevel.RARE:
-                    rares.Add(i);
-                    break;
-                case RarityLevel.EPIC:
-                    epics.Add(i);
-                    break;
-            }
+            if (!SkinManager.unlockedCharacters.Contains(skinInfo[i].name))
+                pools[(int)skinInfo[i].rarity].Add(i);
         }
     }
 
