@@ -25,8 +25,8 @@ public static class Program
         Press("Play");
         show("Play pressed");
         PlayerObject[] players = PlayerController.instance.Players;
-        Jump(20);
-        show("First touch held 20 frames and let go");
+        Jump(20, () => show("First touch held 20 frames"));
+        show("Let go: the turn passes");
         Land(players[0], Platform(1));
         show("Player 1 landed on platform 1");
         Jump(20);
@@ -63,11 +63,12 @@ public static class Program
         Engine.Frame();
     }
 
-    /// <summary>Touches, holds for the given frames and lets go; the frame after hands the turn on.</summary>
-    public static void Jump(int holdFrames)
+    /// <summary>Touches, holds for the given frames, calls held if given, and lets go; the frame after hands the turn on.</summary>
+    public static void Jump(int holdFrames, Action held = null)
     {
         Touch(TouchPhase.Began);
         for (int i = 0; i < holdFrames; i++) Touch(TouchPhase.Stationary);
+        held?.Invoke();
         Touch(TouchPhase.Ended);
         Touch(null);
     }

@@ -14,9 +14,9 @@ public class EmojiTests : SceneTest
     {
         PlayerPrefs.SetString("EmojiUnlocked", "Skull");
         Program.Press("Play");
-        Program.Jump(20);
+        Program.Jump(0);
         Program.Land(Players[0], Program.Platform(0));
-        Program.Jump(20);
+        Program.Jump(0);
         Program.Land(Players[1], Program.Platform(0));
         // Landing beside the grounded partner shows Hearts above both, once a scene.
         foreach (PlayerObject p in Players)

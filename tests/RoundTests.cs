@@ -20,7 +20,7 @@ public class RoundTests : SceneTest
 
     static void Hop(PlayerObject player, GroundScorer ground)
     {
-        Jump(20);
+        Jump(0);
         Land(player, ground);
     }
 
@@ -44,8 +44,9 @@ public class RoundTests : SceneTest
         var steps = new List<string>();
         PlayRound(_ => steps.Add(GameController.currentState + " " + PlayerController.instance.score + " " + Players[1].myTurn + " "
             + Players[0].transform.position.x.ToString("0.0") + " " + Players[1].characterArt.activeSelf + " " + UIHandler.instance.endOfRound.activeSelf));
-        // state, score, player 2's turn, player 1's x, player 2 alive, end-of-round screen shown
-        Assert.Equal(new[] { "SOR 0 False -0.6 True False", "PLAYING 0 True -0.2 True False", "PLAYING 100 True 5.0 True False",
+        // state, score, player 2's turn, player 1's x, player 2 alive, end-of-round screen shown; a held
+        // jump follows its curve and the turn passes once it is let go
+        Assert.Equal(new[] { "SOR 0 False -0.6 True False", "PLAYING 0 False 3.7 True False", "PLAYING 0 True 3.9 True False", "PLAYING 100 True 5.0 True False",
             "PLAYING 200 False 5.0 True False", "EOR 200 False 5.0 False True", "SOR 0 False -0.6 True False" }, steps);
         Assert.False(first);
         Assert.Equal(1, GameController.totalRoundsPlayed);

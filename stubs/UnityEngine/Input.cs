@@ -1,4 +1,5 @@
 // Stand-in for the engine's input and event system: keys, mouse buttons, touches and pointer-over-UI are what the host sets; Down/Up answer on frames where the held state changed.
+// As on a phone, touch 0 also acts as mouse button 0: held while it is Began, Moved or Stationary.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,9 +26,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && lastKeys.Contains(key);
-        public static bool GetMouseButton(int button) => mouse[button];
-        public static bool GetMouseButtonDown(int button) => mouse[button] && !lastMouse[button];
-        public static bool GetMouseButtonUp(int button) => !mouse[button] && lastMouse[button];
+        public static bool GetMouseButton(int button) => mouse[button] || button == 0 && touches.Length > 0 && touches[0].phase <= TouchPhase.Stationary;
+        public static bool GetMouseButtonDown(int button) => GetMouseButton(button) && !lastMouse[button];
+        public static bool GetMouseButtonUp(int button) => !GetMouseButton(button) && lastMouse[button];
 
         // Host side (not engine API).
         public static void SetKey(KeyCode key, bool held)
@@ -45,7 +46,7 @@ namespace UnityEngine
         {
             lastKeys.Clear();
             lastKeys.UnionWith(keys);
-            mouse.CopyTo(lastMouse, 0);
+            for (int i = 0; i < mouse.Length; i++) lastMouse[i] = GetMouseButton(i);
         }
 
         public static void ResetState()
