@@ -196,17 +196,20 @@ public class RoundTests : SceneTest
     [Fact]
     public void TheHudMovesOnAMilestoneAndMarksTheHighScore()
     {
-        PlayerPrefs.SetInt("HighScore", 500);
+        // The high score lies past the first window, so the marker starts hidden and shows once a
+        // milestone moves the window over it.
+        PlayerPrefs.SetInt("HighScore", 2150);
         Reload();
         Press("Play");
         Distance distance = Find<Distance>();
-        Assert.Equal("500", Find<GetHighScore>().GetComponent<Text>().text);
-        Assert.True(distance.highScoreMarker.gameObject.activeSelf);
-        Assert.Equal(0.25f, distance.highScoreMarker.anchorMin.x, 3);
-        PlayerController.instance.score = 2500;
-        Engine.Frames(60);
-        Assert.Equal("200m 400m", distance.minText.text + " " + distance.maxText.text);
+        Assert.Equal("2150", Find<GetHighScore>().GetComponent<Text>().text);
         Assert.False(distance.highScoreMarker.gameObject.activeSelf);
+        PlayerController.instance.score = 2000;
+        Engine.Frames(100);
+        Assert.Equal("200m 400m", distance.minText.text + " " + distance.maxText.text);
+        Assert.Equal(0, distance.scoreSlider.value);
+        Assert.True(distance.highScoreMarker.gameObject.activeSelf);
+        Assert.Equal(0.075f, distance.highScoreMarker.anchorMin.x, 3);
 
         PlayerPrefs.SetInt("HighScore", 700);
         GameObject label = Find<GetHighScore>().gameObject;

@@ -97,12 +97,13 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found);
+            Collect(this, includeInactive, found, true);
             return found.ToArray();
         }
-        static void Collect<T>(GameObject g, bool includeInactive, List<T> found)
+        // The object searched is always included, active or not; inactive children only on request.
+        static void Collect<T>(GameObject g, bool includeInactive, List<T> found, bool self = false)
         {
-            if (!includeInactive && !g.activeInHierarchy) return;
+            if (!includeInactive && !self && !g.activeInHierarchy) return;
             found.AddRange(g.components.OfType<T>());
             foreach (Transform child in g.t.children.ToArray()) Collect(child.gameObject, includeInactive, found);
         }
