@@ -68,6 +68,8 @@ public class EndOfRoundTests : SceneTest
         end = Fall(0);
         Engine.Frames(130);
         Assert.Equal(8, end.jackPotSlider.value);
+        // The cross-promo icon shows on the session's first screen only.
+        Assert.False(CrossPromoPopUp.instance.smallIcon.activeSelf);
     }
 
     [Fact]

@@ -22,6 +22,7 @@ public abstract class SceneTest : IDisposable
         PlayerController.currentSkin = 0;
         ChallengeModePrefab.inst = null;
         ChallengeModePrefab.quitting = false;
+        JackpotBonus.inst = null;
         EnterChallengeLevel.ShouldPlayUnlockAnim.Clear();
         EnterChallengeLevel.ShouldShowOnReload = false;
         EndOfRound.valRemaining = 0;
