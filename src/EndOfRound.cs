@@ -328,8 +328,8 @@ public class EndOfRound : MonoBehaviour
     /// <summary>
     /// Picks a random character from the pool for this rarity and removes it, so it can't be drawn
     /// again. An empty pool falls back to a neighbouring rarity: common to uncommon, uncommon to
-    /// common and then rare, rare to uncommon and then epic, and epic to rare. The caller checks
-    /// first that not every pool is empty.
+    /// common and then rare, rare to epic when uncommons are empty and epics are not, else to
+    /// uncommon, and epic to rare. The caller checks first that not every pool is empty.
     /// </summary>
     void Unlock(RarityLevel level)
     {
@@ -373,7 +373,7 @@ public class EndOfRound : MonoBehaviour
         {
             if (PlayerController.instance.rares.Count == 0)
             {
-                if (PlayerController.instance.uncommons.Count != 0)
+                if (PlayerController.instance.uncommons.Count != 0 || PlayerController.instance.epics.Count == 0)
                 {
                     Unlock(RarityLevel.UNCOMMON);
                     return;

@@ -577,19 +577,19 @@ public class PlayerObject : MonoBehaviour
 
         if (playerID == 1)
         {
-            characterArt.GetComponent<Animator>().runtimeAnimatorController = Instantiate(skin.playerAnimatorController);
+            characterArt.GetComponentInChildren<Animator>().runtimeAnimatorController = Instantiate(skin.playerAnimatorController);
         }
         if (playerID == 2)
         {
-            characterArt.GetComponent<Animator>().runtimeAnimatorController = Instantiate(skin.playerAnimatorController2);
+            characterArt.GetComponentInChildren<Animator>().runtimeAnimatorController = Instantiate(skin.playerAnimatorController2);
         }
 
         m_anim = characterArt.GetComponent<Animator>();
         if (m_anim == null) m_anim = characterArt.GetComponentInChildren<Animator>();
 
         Vector3 trailPosition = trailObject.transform.localPosition;
-        // The old trail is kept when the skin has none, so the reference stays valid.
-        if (skin.playerTrail != null)
+        // The old trail is kept when the skin has none for this player, so the reference stays valid.
+        if ((playerID == 1 ? skin.playerTrail : skin.playerTrail2) != null)
         {
             Destroy(trailObject);
         }
@@ -612,9 +612,8 @@ public class PlayerObject : MonoBehaviour
         }
         if (playerID == 2)
         {
-            if (skin.playerTrail != null)
+            if (skin.playerTrail2 != null)
             {
-                // Player 2 is checked against playerTrail but instantiates playerTrail2.
                 trailObject = Instantiate(skin.playerTrail2.gameObject, transform);
             }
             else

@@ -163,6 +163,7 @@ public class EndOfRoundTests : SceneTest
     [InlineData("0,0,0,0", "0,101,101,101", "uncommons", "COMMON")]
     [InlineData("0,0,0,0", "0,0,101,101", "rares", "UNCOMMON")]
     [InlineData("0,0,0,0", "0,0,0,101", "epics", "RARE")]
+    [InlineData("0,0,0,0", "0,0,101,101", "uncommons,rares,epics", "COMMON")]
     public void RollFollowsChanceThresholdAndNeighbourPool(string rarityUnlocks, string unlockChance, string emptyPool, string expected)
     {
         Func<string, int[]> ints = s => s.Split(',').Select(int.Parse).ToArray();
@@ -170,7 +171,7 @@ public class EndOfRoundTests : SceneTest
         {
             PlayerController pc = PlayerController.instance;
             var pools = new Dictionary<string, List<int>> { { "uncommons", pc.uncommons }, { "rares", pc.rares }, { "epics", pc.epics } };
-            if (emptyPool != "") pools[emptyPool].Clear();
+            foreach (string pool in emptyPool.Split(',', StringSplitOptions.RemoveEmptyEntries)) pools[pool].Clear();
             EndOfRound end = Find<EndOfRound>();
             end.rarityUnlocks = ints(rarityUnlocks);
             end.unlockChance = ints(unlockChance);
@@ -203,6 +204,18 @@ public class EndOfRoundTests : SceneTest
             Assert.NotSame(p.playerID == 1 ? skin.playerAnimatorController : skin.playerAnimatorController2, controller);
             Assert.Equal(new[] { "Dragons Trail(Clone)" }, p.GetComponentsInChildren<PigeonCoopToolkit.Effects.Trails.SmoothTrail>().Select(t => t.name).Distinct());
         }
+        // A model whose Animator sits on a child, and a skin with no player 2 trail, which keeps the old one.
+        skin = PlayerController.instance.skinInfo[5];
+        skin.player1Model = Engine.Prefab("Kittens 1");
+        GameObject body = Engine.Prefab("Body");
+        body.transform.SetParent(skin.player1Model.transform);
+        body.AddComponent<Animator>();
+        skin.playerTrail2 = null;
+        PlayerController.instance.SetSkin(5);
+        Engine.Frame();
+        Assert.Equal("Body", Players[0].m_anim.name);
+        Assert.NotNull(Players[0].m_anim.runtimeAnimatorController);
+        Assert.Equal(new[] { "Kittens Trail(Clone)", "Dragons Trail(Clone)" }, Players.Select(p => p.GetComponentInChildren<PigeonCoopToolkit.Effects.Trails.SmoothTrail>(true).name));
     }
 
     [Fact]
