@@ -110,6 +110,7 @@ public class CameraScript : MonoBehaviour
         transform.position = startPos;
         lastPos = startPos;
         lastY = startPos.y;
+        vel = Vector3.zero;
         hasStarted = false;
     }
 
@@ -239,6 +240,7 @@ public class CameraScript : MonoBehaviour
 
         // Tests a 1x1x1 box at the point, so objects near an edge can still count as visible.
         boundsCache.center = point.position;
+        boundsCache.size = Vector3.one;
         if ( GeometryUtility.TestPlanesAABB ( frustumPlanes, boundsCache ) ) {
             return true;
         }
@@ -252,8 +254,7 @@ public class CameraScript : MonoBehaviour
         frustumPlanes = GeometryUtility.CalculateFrustumPlanes ( m_cam ); // we could use a cached frustum and this may have a performance impact
 
         boundsCache.center = position;
-        // This overload resizes the shared bounds, and later calls to the Transform overload use
-        // that size.
+        // This overload resizes the shared bounds; the Transform overload sets it back to a unit box.
         boundsCache.size = size;
         if ( GeometryUtility.TestPlanesAABB ( frustumPlanes, boundsCache ) ) {
             return true;

@@ -41,6 +41,11 @@ public class EmojiHandler : MonoBehaviour
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     void Start()
     {
         for (int i = 0; i < emojis.Length; i++)

@@ -137,7 +137,7 @@ public class EndOfRound : MonoBehaviour
         PlayerPrefs.Save();
 
         StopCoroutine("LerpSliders");
-        coinSlider.value = GameController.instance.CoinParam;
+        coinSlider.value = unlockCost - GameController.instance.CoinParam;
         jackPotSlider.value = turnsUntilJackpot;
         if (CrossPromoPopUp.instance != null)
             CrossPromoPopUp.instance.RemoveSmallIcon(
@@ -228,7 +228,7 @@ public class EndOfRound : MonoBehaviour
         if(GameController.instance.CoinParam >= unlockCost)
         {
             unlockCharButton.interactable = true;
-            jackPotButton.GetComponent<Animator>().SetTrigger("Idle");
+            unlockCharButton.GetComponent<Animator>().SetTrigger("Idle");
         } 
 
         // Pushes the next interstitial back by interstitialTimer from now, so one doesn't follow

@@ -93,10 +93,14 @@ public class GameCenterHandler : MonoBehaviour
     {
         if (!Social.localUser.authenticated)
         {
-            Social.localUser.Authenticate((bool success) => ProcessAuthentication(success));
+            // Sign-in answers later, so the leaderboard shows from its callback.
+            Social.localUser.Authenticate((bool success) =>
+            {
+                ProcessAuthentication(success);
+                if (success) PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+            });
         }
-
-        if (Social.localUser.authenticated)
+        else
         {
             PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
         }

@@ -102,8 +102,13 @@ public class GameController : MonoBehaviour
 
         RemoteSettings.Updated += UpdateRemoteSettings;       
         
-         // This stays 0 until UpdateRemoteSettings has stored a cooldown.
-         interstitialTimer = PlayerPrefs.GetInt("Interstital_Cooldown");
+         // This keeps the default until UpdateRemoteSettings has stored a cooldown.
+         interstitialTimer = PlayerPrefs.GetInt("Interstital_Cooldown", interstitialTimer);
+    }
+
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= UpdateRemoteSettings;
     }
 
     private void UpdateRemoteSettings()

@@ -145,6 +145,7 @@ public class GroundScorer : MonoBehaviour
                         // swings per second.
                         transform.position = Vector3.Lerp(startPos - Vector3.right * 0.2f, startPos + Vector3.right * 0.2f, Mathf.PingPong(eventTimer * 20, 1));
 
+                        vibrateTimer -= Time.deltaTime;
                         if(vibrateTimer < 0)
                         {
                             HapticController.inst.AddScoreViberate();
@@ -181,7 +182,7 @@ public class GroundScorer : MonoBehaviour
 
                     if(eventTimer > 1)
                     {
-                        if(transform.rotation.eulerAngles.z < -45 || transform.rotation.eulerAngles.z < 315)
+                        if(transform.rotation.eulerAngles.z > 45 && transform.rotation.eulerAngles.z < 315)
                         {
                             m_rigidBody.isKinematic = false;
                         }

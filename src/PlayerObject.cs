@@ -221,10 +221,10 @@ public class PlayerObject : MonoBehaviour
                 Die();
                 otherPlayerObject.Die();
                 instDie = true;
+                otherPlayerObject.instDie = true;
             }
         }
-
-        if(instDie && !resetting)
+        else if(instDie && !resetting)
         {
             reloadDelay -= Time.deltaTime;
         }
@@ -234,6 +234,7 @@ public class PlayerObject : MonoBehaviour
             Die();
             otherPlayerObject.Die();
             instDie = true;
+            otherPlayerObject.instDie = true;
         }
 
         // After the delay the end-of-round UI shows and the next press hands off to the game
@@ -437,6 +438,7 @@ public class PlayerObject : MonoBehaviour
 
 
                 jumpStartPos = transform.position;
+                jumpStartDifference = 1;
                 currentJumpCurve = PlayerVars.instance.jumpCurve;
 
                 // Only the player behind its partner gets a stretched curve, so the jump can leap
@@ -941,6 +943,7 @@ public class PlayerObject : MonoBehaviour
         }
 
         bool isGrounded = false;
+        collisionTimer += Time.deltaTime;
 
         foreach (ContactPoint2D c in col.contacts)
         {

@@ -160,6 +160,10 @@ public class RoundTests : SceneTest
     [Fact]
     public void ShortRunsShowAnInterstitialEveryRatioDeathsAndALongRunResetsTheCount()
     {
+        // A launch with a stored cooldown of 0 lets the interstitial show on every death that the ratio allows.
+        PlayerPrefs.SetInt("Interstital_Cooldown", 0);
+        SetStatic(typeof(GameController), "shouldResetInterstitialTime", true);
+        Reload();
         Assert.Equal(new[] { true, false, false, true, true, false, false, false },
             new[] { DieShowsAd(), DieShowsAd(true), DieShowsAd(true), DieShowsAd(true), DieShowsAd(true, 3, 5000), DieShowsAd(true), DieShowsAd(true), DieShowsAd(true, 0) });
         Assert.Equal(8, GameController.totalRoundsPlayed);
@@ -173,6 +177,9 @@ public class RoundTests : SceneTest
         RemoteSettings.Set("Interstital_Cooldown", 30);
         RemoteSettings.RaiseUpdated();
         Assert.Equal(30, PlayerPrefs.GetInt("Interstital_Cooldown"));
+        // Before any cooldown is stored, the first deadline takes the default 90 s.
+        Assert.False(DieShowsAd());
+        Engine.Frame(91);
         Assert.True(DieShowsAd());
         Assert.False(DieShowsAd());
         Engine.Frame(31);
