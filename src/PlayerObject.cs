@@ -299,7 +299,7 @@ public class PlayerObject : MonoBehaviour
             if (m_anim.GetCurrentAnimatorStateInfo(0).IsName("Jumping"))
             {
                 RaycastHit2D jumpHit = Physics2D.Raycast(transform.position + Vector3.up * 1.5f, m_rigidBody.velocity.normalized, 5f, 1 << LayerMask.NameToLayer("Ground"));
-                if ((bool)jumpHit)
+                if (jumpHit)
                 {
                     m_anim.SetTrigger("Landing");
                     m_anim.SetBool("Jump", false);
